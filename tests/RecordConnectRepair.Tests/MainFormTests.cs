@@ -75,7 +75,6 @@ namespace RecordConnectRepair.Tests
             using (ClickOnceLayout layout = new ClickOnceLayout())
             {
                 File.Copy("/bin/sleep", layout.Root + "/RecordConnect");
-                Process.Start("chmod", "+x \"" + layout.Root + "/RecordConnect\"").WaitForExit();
                 Process recordConnect = Process.Start(new ProcessStartInfo(layout.Root + "/RecordConnect", "600") { UseShellExecute = false });
 
                 using (MainForm form = click("repairButton"))
