@@ -17,7 +17,8 @@ namespace RecordConnectRepair.Tests
         public const string PackagePath = StorePath + @"\PackageMetadata\{2ec93463-b0c3-45e1-8364-327e96aea856}_{3f471841-eef2-47d6-89c0-d028f03a4ad5}";
         public const string RepairFlagKey = "reco..tion_5ebeab4474e182b4_44295884373f72fb";
         public const string LinkKey = "reco..tion_5ebeab4474e182b4_0002.0001_1a2b";
-        public const string ComponentKey = StorePath + @"\Components\reco...exe_5ebeab4474e182b4_0002.0001_1a2b";
+        public const string Component = "reco...exe_5ebeab4474e182b4_0002.0001_1a2b";
+        public const string ComponentKey = StorePath + @"\Components\" + Component;
         public const string ForeignKey = StorePath + @"\Components\othe..tion_0123456789abcdef_0001.0000_9f9f";
         // Programs is "" under Mono, so the utility looks for the Start Menu shortcut here.
         public const string Shortcut = "/Brarono/RecordConnect.appref-ms";
@@ -68,7 +69,7 @@ namespace RecordConnectRepair.Tests
             write(Components + "/manifests/reco..tion_5ebeab4474e182b4_0002.0001_1a2b.manifest", "signed application manifest");
             write(Components + "/manifests/reco...exe_5ebeab4474e182b4_0002.0001_1a2b.manifest", "signed exe manifest");
             write(Components + "/manifests/othe..tion_0123456789abcdef_0001.0000_9f9f.manifest", "another application");
-            write(Components + "/reco...exe_5ebeab4474e182b4_0002.0001_1a2b/RecordConnect.exe", "client");
+            write(Components + "/" + Component + "/RecordConnect.exe", "client");
             write(Components + "/othe..tion_0123456789abcdef_0001.0000_9f9f/Other.exe", "another application");
             write(OldSettings + "/Data/2.0.0.0/user.config", userConfig(Root + "/OldUploads/RecordConnect-Uploads"));
             Directory.SetLastWriteTimeUtc(OldSettings, new DateTime(2020, 1, 1));

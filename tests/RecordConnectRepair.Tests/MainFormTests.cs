@@ -44,9 +44,8 @@ namespace RecordConnectRepair.Tests
         [Fact]
         public void StartsInRepairModeSwitchesModeAndCancelCloses()
         {
-            using (MainForm form = new MainForm())
+            using (MainForm form = click())
             {
-                form.Show();
                 Assert.Equal("RecordConnect Repair", form.Text);
                 Assert.True(button(form, "repairButton").Visible);
                 Assert.Equal("Advanced Mode", button(form, "advancedModeButton").Text);
@@ -103,8 +102,8 @@ namespace RecordConnectRepair.Tests
             using (click("advancedModeButton", "advancedRepairButton"))
             {
                 string copied = layout.DumpFolder + "/CopiedInstall";
-                Assert.False(Directory.Exists(layout.Components + "/reco...exe_5ebeab4474e182b4_0002.0001_1a2b"));
-                Assert.True(File.Exists(copied + "/saved-components/reco...exe_5ebeab4474e182b4_0002.0001_1a2b/RecordConnect.exe"));
+                Assert.False(Directory.Exists(layout.Components + "/" + ClickOnceLayout.Component));
+                Assert.True(File.Exists(copied + "/saved-components/" + ClickOnceLayout.Component + "/RecordConnect.exe"));
                 Assert.True(Directory.Exists(layout.Components + "/othe..tion_0123456789abcdef_0001.0000_9f9f"));
                 Assert.Single(Directory.GetFiles(layout.Components + "/manifests"));
                 Assert.False(Directory.Exists(layout.OldSettings));
@@ -132,14 +131,14 @@ namespace RecordConnectRepair.Tests
                 Assert.True(File.Exists(dump + "/user.config"));
                 Assert.Equal(2, Directory.GetFiles(dump + "/saved-manifests").Length);
                 Assert.Equal(2, Directory.GetFiles(copied + "/manifests").Length);
-                Assert.True(File.Exists(copied + "/saved-components/reco...exe_5ebeab4474e182b4_0002.0001_1a2b/RecordConnect.exe"));
+                Assert.True(File.Exists(copied + "/saved-components/" + ClickOnceLayout.Component + "/RecordConnect.exe"));
                 Assert.Equal(2, Directory.GetFiles(copied + "/oldConfigs", "user.config", SearchOption.AllDirectories).Length);
                 Assert.True(File.Exists(copied + "/oldConfigs/AppData-Local-Brarono/extensia.config"));
                 Assert.True(File.Exists(copied + "/files/RecordConnect.appref-ms"));
                 Assert.Contains(ClickOnceLayout.LinkKey, File.ReadAllText(dump + "/backup.reg"));
 
                 Assert.Equal(3, Directory.GetFiles(layout.Components + "/manifests").Length);
-                Assert.True(Directory.Exists(layout.Components + "/reco...exe_5ebeab4474e182b4_0002.0001_1a2b"));
+                Assert.True(Directory.Exists(layout.Components + "/" + ClickOnceLayout.Component));
                 Assert.True(Directory.Exists(layout.OldSettings));
                 Assert.True(Directory.Exists(layout.StartMenu));
                 Assert.True(Directory.Exists(layout.Extensia));
