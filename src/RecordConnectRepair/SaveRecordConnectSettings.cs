@@ -43,8 +43,12 @@ namespace RecordConnectRepair
             } 
 
             FileInfo[] usrConfig = settingDirectory.GetFiles("user.config");
-            // This throws if the newest settings folder has no user.config; that exception is not
-            // caught in this method.
+            if (usrConfig.Length == 0)
+            {
+                Logger.Log("  Settings could not be found in " + settingDirectory.FullName);
+                init(uploadDirectory, deleteManifests);
+                return;
+            }
             FileInfo confFile = usrConfig[0];
 
             string usrConfigPath = confFile.FullName;

@@ -36,14 +36,23 @@ namespace RecordConnectRepair.Tests
             }
         }
 
-        [Fact]
-        public void SaveFallsBackToTheDefaultUploadFolderWhenNoSettingsAreFound()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SaveFallsBackToTheDefaultUploadFolderWhenNoSettingsAreFound(bool settingsFolderFound)
         {
             using (ClickOnceLayout layout = new ClickOnceLayout())
             {
-                using (RegistryKey state = Registry.ClassesRoot.OpenSubKey(ClickOnceLayout.StorePath + "\\StateManager", true))
+                if (settingsFolderFound)
                 {
-                    state.DeleteValue("StateStore_RandomString");
+                    File.Delete(layout.NewestSettings + "/Data/2.1.0.0/user.config");
+                }
+                else
+                {
+                    using (RegistryKey state = Registry.ClassesRoot.OpenSubKey(ClickOnceLayout.StorePath + "\\StateManager", true))
+                    {
+                        state.DeleteValue("StateStore_RandomString");
+                    }
                 }
                 SaveRecordConnectSettings.Save(false);
 
@@ -51,6 +60,7 @@ namespace RecordConnectRepair.Tests
                 Assert.Equal(new DirectoryInfo(layout.Root + "/Roaming/Brarono/RecordConnect-SavedSettings").FullName, dump.Parent.FullName);
                 Assert.True(File.Exists(dump.FullName + "/repairLog.txt"));
                 Assert.False(File.Exists(dump.FullName + "/user.config"));
+                Assert.Equal(2, Directory.GetFiles(dump.FullName + "/saved-manifests").Length);
             }
         }
     }
