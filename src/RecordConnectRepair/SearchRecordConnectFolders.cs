@@ -101,10 +101,10 @@ namespace RecordConnectRepair
             try
             {
                 String folderPath = @"\oldConfigs\AppData-Local-Brarono";
-                // The folder is copied before any delete, so a failed copy is only logged while
-                // the delete still runs.
-                saveDirectoryContents(braronoFolder, folderPath);
-                if (delete)
+                // The folder is copied before any delete, and is deleted only if every file was
+                // copied.
+                Boolean saved = saveDirectoryContents(braronoFolder, folderPath);
+                if (delete && saved)
                 {
                     safeDelete(braronoFolder);
                     Logger.Log("Deleting : " + braronoFolder.FullName);
@@ -269,8 +269,10 @@ namespace RecordConnectRepair
         /// <param name="directory">a directory you wish to copy.</param>
         /// <param name="directoryPath">the directory path starting with \ 
         /// where files will be stored.</param>
+        /// <returns>false if any file could not be copied.</returns>
 
-        private static void saveDirectoryContents(DirectoryInfo directory, String directoryPath) {
+        private static Boolean saveDirectoryContents(DirectoryInfo directory, String directoryPath) {
+            Boolean saved = true;
             try
             {
                 // directoryPath must start with a backslash, because it is joined straight onto
@@ -286,13 +288,14 @@ namespace RecordConnectRepair
                     Logger.Log("Copied " + files.FullName + " to " + path);
                 }
                 foreach (DirectoryInfo subdirectory in directory.GetDirectories()) {
-                    saveDirectoryContents(subdirectory, directoryPath + @"\" + subdirectory.Name);
+                    saved &= saveDirectoryContents(subdirectory, directoryPath + @"\" + subdirectory.Name);
                 }
             }
             catch (Exception e) {
                 Logger.Log("Error saving directory: " + directory.FullName + " . Error: " + e);
+                saved = false;
             }
-            
+            return saved;
         }
 
         /// <summary>

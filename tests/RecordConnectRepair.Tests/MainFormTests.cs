@@ -95,10 +95,13 @@ namespace RecordConnectRepair.Tests
             }
         }
 
-        [Fact]
-        public void ForceDeleteCopiesThenDeletesTheInstallButTheNewestSettings()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ForceDeleteCopiesThenDeletesTheInstallButTheNewestSettings(bool extensiaLocked)
         {
             using (ClickOnceLayout layout = new ClickOnceLayout())
+            using (extensiaLocked ? new FileStream(layout.Extensia + "/extensia.config", FileMode.Open, FileAccess.Read, FileShare.None) : null)
             using (click("advancedModeButton", "advancedRepairButton"))
             {
                 string copied = layout.DumpFolder + "/CopiedInstall";
@@ -110,8 +113,9 @@ namespace RecordConnectRepair.Tests
                 Assert.True(Directory.Exists(layout.NewestSettings));
                 Assert.Equal(2, Directory.GetFiles(copied + "/oldConfigs", "user.config", SearchOption.AllDirectories).Length);
                 Assert.False(Directory.Exists(layout.StartMenu));
-                Assert.False(Directory.Exists(layout.Extensia));
-                Assert.True(File.Exists(copied + "/oldConfigs/AppData-Local-Brarono/extensia.config"));
+                // A folder that cannot be copied is kept.
+                Assert.Equal(extensiaLocked, Directory.Exists(layout.Extensia));
+                Assert.NotEqual(extensiaLocked, File.Exists(copied + "/oldConfigs/AppData-Local-Brarono/extensia.config"));
                 Assert.False(ClickOnceLayout.keyExists(ClickOnceLayout.ComponentKey));
                 Assert.False(ClickOnceLayout.keyExists(ClickOnceLayout.PackagePath + "\\" + ClickOnceLayout.LinkKey));
                 Assert.False(ClickOnceLayout.keyExists(ClickOnceLayout.PackagePath + "\\" + ClickOnceLayout.RepairFlagKey));
