@@ -180,9 +180,9 @@ namespace RecordConnectRepair
                             Directory.CreateDirectory(path);
                         
                             String fileName = path + @"\" + manifest.Name;
-                            // With no overwrite flag, a second manifest of the same name throws,
-                            // and findAllFolders catches that and stops the rest of the scan.
-                            File.Copy(manifest.FullName, fileName);
+                            // Overwrite is allowed, so a manifest of the same name in another
+                            // manifests folder replaces the earlier copy.
+                            File.Copy(manifest.FullName, fileName, true);
                             Logger.Log("Copied " + manifest.FullName + " to " + fileName);
 
                         }

@@ -69,6 +69,8 @@ namespace RecordConnectRepair.Tests
             write(Components + "/manifests/reco..tion_5ebeab4474e182b4_0002.0001_1a2b.manifest", "signed application manifest");
             write(Components + "/manifests/reco...exe_5ebeab4474e182b4_0002.0001_1a2b.manifest", "signed exe manifest");
             write(Components + "/manifests/othe..tion_0123456789abcdef_0001.0000_9f9f.manifest", "another application");
+            // An older component store left behind, holding a manifest of the same name.
+            write(Root + "/Local/Apps/2.0/01234567.89a/old00000.000/manifests/reco..tion_5ebeab4474e182b4_0002.0001_1a2b.manifest", "signed application manifest");
             write(Components + "/" + Component + "/RecordConnect.exe", "client");
             write(Components + "/othe..tion_0123456789abcdef_0001.0000_9f9f/Other.exe", "another application");
             write(OldSettings + "/Data/2.0.0.0/user.config", userConfig(Root + "/OldUploads/RecordConnect-Uploads"));
