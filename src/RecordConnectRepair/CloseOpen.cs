@@ -22,11 +22,12 @@ namespace RecordConnectRepair
             Logger.Log("Starting RecordConnect close");
             processes = Process.GetProcessesByName(procName);
 
-            // With two or more instances nothing is killed and only a log line is written, so the
-            // caller still returns true and the repair proceeds.
+            // With two or more instances nothing is killed; the exception makes attemptClose ask
+            // the user to exit RecordConnect, so the repair does not proceed.
             if (processes.Length > 1)
             {
                 Logger.Log("  There was more than 1 instance of RecordConnect");
+                throw new InvalidOperationException("There was more than 1 instance of RecordConnect");
             }
             else if (processes.Length == 1)
             {

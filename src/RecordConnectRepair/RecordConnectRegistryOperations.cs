@@ -163,6 +163,7 @@ namespace RecordConnectRepair
             // A value that is missing or not binary gives null here, which makes
             // BitConverter.ToString throw, and that is also caught by SetDownloadLink.
             byte[] downloadByteArray = downloadRegistry.GetValue(RC_REGISTRY_DOWNLOAD_REGISTRY_VALUE) as byte[];
+            downloadRegistry.Close();
 
             // BitConverter.ToString gives hex pairs joined by dashes, e.g. "68-00-74-00", so
             // splitting on '-' yields one entry per stored byte.
