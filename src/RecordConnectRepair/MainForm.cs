@@ -166,8 +166,8 @@ namespace RecordConnectRepair
                     + "<p>As the RecordConnect shortcut and installation URL cannot be found on this machine, this utility "
                         + "cannot automatically trigger this final step.</p>"
                     + "<p>To proceed, either follow the original install process, or contact your support or Brarono for assistance.</p>"
-                    + "<p>Brarono support can be contacted by going to <a href=\"http://www.vendor-support.example/support/\" "
-                        + "target = \"_blank\">http://www.vendor-support.example/support/</a></p>";
+                    + "<p>Brarono support can be contacted by going to <a href=\"" + Settings.BRARONO_SUPPORT_LINK + "\" "
+                        + "target = \"_blank\">" + Settings.BRARONO_SUPPORT_LINK + "</a></p>";
                 // No handler swap here, so Exit keeps the original cancel handler and just closes
                 // the form.
                 cancelButton.Text = "Exit";

@@ -46,10 +46,8 @@ namespace RecordConnectRepair
             // before removal.
             backupRegistryKey();
 
-            String keyToSearch = "reco..tion_5ebeab4474e182b4_" + "44295884373f72fb";
-            String path = @"Software\Microsoft\Windows\CurrentVersion\Deployment\SideBySide\2.0" +
-                          @"\PackageMetadata\{2ec93463-b0c3-45e1-8364-327e96aea856}_" +
-                          @"{3f471841-eef2-47d6-89c0-d028f03a4ad5}";
+            String keyToSearch = RC_REGISTRY_SIGNATURE_APP + RC_REGISTRY_KEY_TO_DELETE;
+            String path = APP_STORE_PATH + PACKAGE_METADATA_0;
             using (
                RegistryKey key = Registry.ClassesRoot.OpenSubKey(path, true)
             )
@@ -73,9 +71,7 @@ namespace RecordConnectRepair
 
         private static void SetDownloadLink()
         {
-            String path = @"Software\Microsoft\Windows\CurrentVersion\Deployment\SideBySide\2.0" +
-              @"\PackageMetadata\{2ec93463-b0c3-45e1-8364-327e96aea856}_" +
-              @"{3f471841-eef2-47d6-89c0-d028f03a4ad5}";
+            String path = APP_STORE_PATH + PACKAGE_METADATA_0;
             using (
                RegistryKey key = Registry.ClassesRoot.OpenSubKey(path, true)
             )
@@ -110,7 +106,7 @@ namespace RecordConnectRepair
 
             // Wrap paths in quotes.
            String exportFilePath = "\"" + exportPath + "\"";
-           String registryKeyPath = "\"HKEY_CLASSES_ROOT\\Software\\Microsoft\\Windows\\CurrentVersion\\Deployment\\SideBySide\\2.0\"";
+           String registryKeyPath = "\"" + Settings.COMPONENT_STORE_PATH + "\"";
 
             Process regeditProcess = new Process();
             Logger.Log("    Path: " + exportFilePath + ". Key: " + registryKeyPath);
@@ -262,11 +258,11 @@ namespace RecordConnectRepair
         {
             // Names shorter than the signature are skipped, which keeps the Substring call below
             // from throwing.
-            if (subKeyName.Length < ("reco...exe_5ebeab4474e182b4".Length)) return false;
-            string recoExe = subKeyName.Substring(0, "reco...exe_5ebeab4474e182b4".Length);
+            if (subKeyName.Length < Settings.RECO_EXE.Length) return false;
+            string recoExe = subKeyName.Substring(0, Settings.RECO_EXE.Length);
             // Both signatures are the same length, so one prefix slice can be compared with either
             // one.
-            if (recoExe == "reco...exe_5ebeab4474e182b4" || recoExe == @"reco..tion_5ebeab4474e182b4")
+            if (recoExe == Settings.RECO_EXE || recoExe == Settings.RECO_TION)
             {
                 if (delete)
                 {
@@ -285,11 +281,11 @@ namespace RecordConnectRepair
         private static bool searchRecoFamilies(RegistryKey key, string subKeyName, Boolean delete)
         {
             String signature = "F_" + RC_REGISTRY_SIGNATURE_APP;
-            String signature2 = "Gi_" + "reco..tion_5ebeab4474e182b4";
+            String signature2 = "Gi_" + Settings.RECO_TION;
             // The extra 3 characters make room for the "Gi_" prefix; "F_" plus the signature is
             // the same total length, so one slice covers both cases.
-            if (subKeyName.Length < ("reco...exe_5ebeab4474e182b4".Length + 3)) return false;
-            string recoExe = subKeyName.Substring(0, "reco...exe_5ebeab4474e182b4".Length + 3);
+            if (subKeyName.Length < (Settings.RECO_EXE.Length + 3)) return false;
+            string recoExe = subKeyName.Substring(0, Settings.RECO_EXE.Length + 3);
             if (recoExe == signature || recoExe == signature2)
             {
                 if (delete) { 

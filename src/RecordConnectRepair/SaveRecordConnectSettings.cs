@@ -96,7 +96,7 @@ namespace RecordConnectRepair
             {
                 DirectoryInfo manifests = getPath(MANIFEST_DIRECTORY);
 
-                foreach (FileInfo file in manifests.GetFiles("*5ebeab4474e182b4*"))
+                foreach (FileInfo file in manifests.GetFiles("*" + Settings.SIGNATURE + "*"))
                 {
                     string subpath = Settings.DumpFolder.FullName + @"\saved-manifests";
                     // CreateDirectory does nothing if the folder already exists, so calling it
@@ -142,11 +142,7 @@ namespace RecordConnectRepair
             {
                 case CONFIG_DIRECTORY:
                     registryMethodSignature = getFolderPathfromStoreValue(
-                        @"HKEY_CLASSES_ROOT\Software" +
-                        @"\Microsoft\Windows\CurrentVersion" +
-                        @"\Deployment\SideBySide\2.0" +
-                        @"\StateManager",
-                        "StateStore_RandomString");
+                        Settings.STATE_STORE_PATH, Settings.STATE_STORE_VALUE);
                     // The store value gives two folder names, e.g. Data\01234567.89a\bcdefghi.jkl,
                     // under the local Apps\2.0 path.
                     basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH +
@@ -156,11 +152,7 @@ namespace RecordConnectRepair
                     break;
                 case MANIFEST_DIRECTORY:
                     registryMethodSignature = getFolderPathfromStoreValue(
-                        @"HKEY_CLASSES_ROOT\Software" +
-                        @"\Microsoft\Windows" +
-                        @"\CurrentVersion" +
-                        @"\Deployment\SideBySide\2.0",
-                        "ComponentStore_RandomString");
+                        Settings.COMPONENT_STORE_PATH, Settings.COMPONENT_STORE_VALUE);
                     basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH +
                         @"\Apps\2.0" + @"\" +
                         registryMethodSignature[0] + @"\" +

@@ -121,8 +121,7 @@ namespace RecordConnectRepair
          /// </summary>
          private static void saveCurrentRecordConnectComponent() { 
              String[] folders = SaveRecordConnectSettings.getFolderPathfromStoreValue(
-                     @"HKEY_CLASSES_ROOT\Software\Microsoft\Windows\CurrentVersion\Deployment\SideBySide\2.0",
-                     "ComponentStore_RandomString");
+                     Settings.COMPONENT_STORE_PATH, Settings.COMPONENT_STORE_VALUE);
 
              // Settings.FullCopyFolder must already be set by SaveRecordConnectSettings, because
              // saveDirectoryContents writes into it.
@@ -131,7 +130,7 @@ namespace RecordConnectRepair
                  // Save component folder
                 try
                 {
-                    foreach (DirectoryInfo componentFolder in manifestsPath.GetDirectories("*5ebeab4474e182b4*")) { 
+                    foreach (DirectoryInfo componentFolder in manifestsPath.GetDirectories("*" + Settings.SIGNATURE + "*")) { 
                     String subFolderPath = @"\saved-components\" + componentFolder.Name;
                     saveDirectoryContents(componentFolder, subFolderPath);
                     Logger.Log("Copied " + componentFolder.FullName + " to " + subFolderPath);
@@ -153,7 +152,7 @@ namespace RecordConnectRepair
         {
             foreach (DirectoryInfo folder in basePath.GetDirectories())
             {
-                foreach (DirectoryInfo manifestsFolder in folder.GetDirectories(@"*5ebeab4474e182b4*"))
+                foreach (DirectoryInfo manifestsFolder in folder.GetDirectories("*" + Settings.SIGNATURE + "*"))
                 {
                     if (delete)
                     {
@@ -167,7 +166,7 @@ namespace RecordConnectRepair
                 }
                 foreach (DirectoryInfo manifestsFolder in folder.GetDirectories(@"manifests"))
                 {
-                    foreach (FileInfo manifest in manifestsFolder.GetFiles("*5ebeab4474e182b4*"))
+                    foreach (FileInfo manifest in manifestsFolder.GetFiles("*" + Settings.SIGNATURE + "*"))
                     {
                         if (delete)
                         {
@@ -216,7 +215,7 @@ namespace RecordConnectRepair
             String mostRecentFolder = findMostRecentSettingsPath();
             foreach (DirectoryInfo folder in path.GetDirectories())
             {
-                foreach (DirectoryInfo dataFolder in folder.GetDirectories(@"*5ebeab4474e182b4*"))
+                foreach (DirectoryInfo dataFolder in folder.GetDirectories("*" + Settings.SIGNATURE + "*"))
                 {
                     // Save setting folders.
                     saveConfigFile(dataFolder);
@@ -238,17 +237,13 @@ namespace RecordConnectRepair
         private static String findMostRecentSettingsPath()
         {
             String[] registryMethodSignature = SaveRecordConnectSettings.getFolderPathfromStoreValue(
-                        @"HKEY_CLASSES_ROOT\Software" +
-                        @"\Microsoft\Windows\CurrentVersion" +
-                        @"\Deployment\SideBySide\2.0" +
-                        @"\StateManager",
-                        "StateStore_RandomString");
+                        Settings.STATE_STORE_PATH, Settings.STATE_STORE_VALUE);
             DirectoryInfo basePath = new DirectoryInfo(new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH) + @"\Apps\2.0\Data" + @"\" +
                         registryMethodSignature[0] + @"\" +
                         registryMethodSignature[1]);
             try
             {
-                DirectoryInfo[] recoSignature = basePath.GetDirectories(@"*5ebeab4474e182b4*");
+                DirectoryInfo[] recoSignature = basePath.GetDirectories("*" + Settings.SIGNATURE + "*");
                 // First throws when no folder matches; the catch then leads to an empty string
                 // being returned.
                 return recoSignature.OrderByDescending(d => d.LastWriteTimeUtc).First().FullName;
