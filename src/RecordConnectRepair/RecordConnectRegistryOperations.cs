@@ -119,7 +119,7 @@ namespace RecordConnectRepair
 
                 // Process.Start replaces the Process built above, so the StartInfo values set on
                 // that first object are never used to start regedit.
-                regeditProcess = System.Diagnostics.Process.Start("regedit.exe", "/e " + exportFilePath + " " + registryKeyPath);
+                regeditProcess = Process.Start("regedit.exe", "/e " + exportFilePath + " " + registryKeyPath);
                 // Wait until the process exits.
                 if (regeditProcess != null)
                 regeditProcess.WaitForExit();

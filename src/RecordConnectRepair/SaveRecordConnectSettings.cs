@@ -289,10 +289,9 @@ namespace RecordConnectRepair
             // one dump folder.
             tempPath.Append(now.ToString("yyyyMMdd-HHmmss"));
             Settings.DumpFolder = Directory.CreateDirectory(tempPath.ToString());
-            // This appends to tempPath itself, since tempPath2 is the same builder.
-            StringBuilder tempPath2 = tempPath.Append(@"\");
-            tempPath2.Append("CopiedInstall");
-            Settings.FullCopyFolder = Directory.CreateDirectory(tempPath2.ToString());
+            tempPath.Append(@"\");
+            tempPath.Append("CopiedInstall");
+            Settings.FullCopyFolder = Directory.CreateDirectory(tempPath.ToString());
 
         }
 

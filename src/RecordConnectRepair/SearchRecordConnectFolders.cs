@@ -37,8 +37,8 @@ namespace RecordConnectRepair
 
             try
             {
-                DirectoryInfo appStoreDirectoryInfo = new DirectoryInfo(new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH) + @"\Apps\2.0\");
-                DirectoryInfo braronoShortcutFolder = new DirectoryInfo(@"" + new DirectoryInfo(Settings.ROAMING_APP_DATA_PATH) + @"\Microsoft\Windows\Start Menu\Programs\Brarono");
+                DirectoryInfo appStoreDirectoryInfo = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\");
+                DirectoryInfo braronoShortcutFolder = new DirectoryInfo(Settings.ROAMING_APP_DATA_PATH + @"\Microsoft\Windows\Start Menu\Programs\Brarono");
                 DirectoryInfo[] componentFolders = appStoreDirectoryInfo.GetDirectories();
 
                 // The current component folders are copied before the loop below can delete
@@ -97,7 +97,7 @@ namespace RecordConnectRepair
         /// </summary>
         /// <param name="delete">True if you wish to delete the Brarono Folder.</param>
         private static void removeAppDataLocalBraronoFolder(Boolean delete) {
-            DirectoryInfo braronoFolder = new DirectoryInfo(new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH) + @"\Extensia\");
+            DirectoryInfo braronoFolder = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Extensia\");
             try
             {
                 String folderPath = @"\oldConfigs\AppData-Local-Brarono";
@@ -125,7 +125,7 @@ namespace RecordConnectRepair
 
              // Settings.FullCopyFolder must already be set by SaveRecordConnectSettings, because
              // saveDirectoryContents writes into it.
-             DirectoryInfo manifestsPath = new DirectoryInfo(new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH) + @"\Apps\2.0\" + folders[0] + @"\" + folders[1]);
+             DirectoryInfo manifestsPath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\" + folders[0] + @"\" + folders[1]);
 
                  // Save component folder
                 try
@@ -238,7 +238,7 @@ namespace RecordConnectRepair
         {
             String[] registryMethodSignature = SaveRecordConnectSettings.getFolderPathfromStoreValue(
                         Settings.STATE_STORE_PATH, Settings.STATE_STORE_VALUE);
-            DirectoryInfo basePath = new DirectoryInfo(new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH) + @"\Apps\2.0\Data" + @"\" +
+            DirectoryInfo basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\Data" + @"\" +
                         registryMethodSignature[0] + @"\" +
                         registryMethodSignature[1]);
             try
@@ -272,8 +272,8 @@ namespace RecordConnectRepair
             {
                 // directoryPath must start with a backslash, because it is joined straight onto
                 // the copy folder path.
-                String directoryCopy = Settings.FullCopyFolder.FullName + @directoryPath;
-                Directory.CreateDirectory(@directoryCopy);
+                String directoryCopy = Settings.FullCopyFolder.FullName + directoryPath;
+                Directory.CreateDirectory(directoryCopy);
                 foreach (FileInfo files in directory.GetFiles())
                 {
                     String path = directoryCopy + @"\" + files.Name;
