@@ -20,7 +20,7 @@ namespace RecordConnectRepair
         private const String PACKAGE_METADATA =
             @"\PackageMetadata\{2ec93463-b0c3-45e1-8364-327e96aea856}_";
 
-        private const String PACKAGE_METADATA_0 =
+        private const String RC_PACKAGE_METADATA =
             @"\PackageMetadata\{2ec93463-b0c3-45e1-8364-327e96aea856}_" +
             @"{3f471841-eef2-47d6-89c0-d028f03a4ad5}";
 
@@ -47,7 +47,7 @@ namespace RecordConnectRepair
             backupRegistryKey();
 
             String keyToSearch = RC_REGISTRY_SIGNATURE_APP + RC_REGISTRY_KEY_TO_DELETE;
-            String path = APP_STORE_PATH + PACKAGE_METADATA_0;
+            String path = APP_STORE_PATH + RC_PACKAGE_METADATA;
             using (
                RegistryKey key = Registry.ClassesRoot.OpenSubKey(path, true)
             )
@@ -71,7 +71,7 @@ namespace RecordConnectRepair
 
         private static void SetDownloadLink()
         {
-            String path = APP_STORE_PATH + PACKAGE_METADATA_0;
+            String path = APP_STORE_PATH + RC_PACKAGE_METADATA;
             using (
                RegistryKey key = Registry.ClassesRoot.OpenSubKey(path, true)
             )
@@ -163,19 +163,19 @@ namespace RecordConnectRepair
 
             // BitConverter.ToString gives hex pairs joined by dashes, e.g. "68-00-74-00", so
             // splitting on '-' yields one entry per stored byte.
-            String[] tableArray = BitConverter.ToString(downloadByteArray).Split('-');
+            String[] hexBytes = BitConverter.ToString(downloadByteArray).Split('-');
             
-            StringBuilder linkBuilder = new StringBuilder(tableArray.Length);
+            StringBuilder linkBuilder = new StringBuilder(hexBytes.Length);
             
-            foreach (string hexString in tableArray)
+            foreach (string hexString in hexBytes)
             {
                 // Zero bytes are skipped so a value stored as two bytes per character, such as 68
                 // 00 74 00, reads back as "ht"; any character above 0xFF would be split into two
                 // wrong characters.
                 if (hexString != "00")
                 {
-                    int convertString = Convert.ToInt32(hexString, 16);
-                    linkBuilder.Append(Char.ConvertFromUtf32(convertString));
+                    int charCode = Convert.ToInt32(hexString, 16);
+                    linkBuilder.Append(Char.ConvertFromUtf32(charCode));
                 }
             }
             
@@ -259,10 +259,10 @@ namespace RecordConnectRepair
             // Names shorter than the signature are skipped, which keeps the Substring call below
             // from throwing.
             if (subKeyName.Length < Settings.RECO_EXE.Length) return false;
-            string recoExe = subKeyName.Substring(0, Settings.RECO_EXE.Length);
+            string prefix = subKeyName.Substring(0, Settings.RECO_EXE.Length);
             // Both signatures are the same length, so one prefix slice can be compared with either
             // one.
-            if (recoExe == Settings.RECO_EXE || recoExe == Settings.RECO_TION)
+            if (prefix == Settings.RECO_EXE || prefix == Settings.RECO_TION)
             {
                 if (delete)
                 {
@@ -285,8 +285,8 @@ namespace RecordConnectRepair
             // The extra 3 characters make room for the "Gi_" prefix; "F_" plus the signature is
             // the same total length, so one slice covers both cases.
             if (subKeyName.Length < (Settings.RECO_EXE.Length + 3)) return false;
-            string recoExe = subKeyName.Substring(0, Settings.RECO_EXE.Length + 3);
-            if (recoExe == signature || recoExe == signature2)
+            string prefix = subKeyName.Substring(0, Settings.RECO_EXE.Length + 3);
+            if (prefix == signature || prefix == signature2)
             {
                 if (delete) { 
                     Logger.Log("  Deleting " + subKeyName + " from " + key.Name);

@@ -136,27 +136,27 @@ namespace RecordConnectRepair
         /// <returns>directory information for the path type specified.</returns>
         private static DirectoryInfo getPath(String pathType)
         {
-            String[] registryMethodSignature = null;
+            String[] folders = null;
             DirectoryInfo basePath = null;
             switch (pathType)
             {
                 case CONFIG_DIRECTORY:
-                    registryMethodSignature = getFolderPathfromStoreValue(
+                    folders = getFolderPathfromStoreValue(
                         Settings.STATE_STORE_PATH, Settings.STATE_STORE_VALUE);
                     // The store value gives two folder names, e.g. Data\01234567.89a\bcdefghi.jkl,
                     // under the local Apps\2.0 path.
                     basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH +
                         @"\Apps\2.0\Data" + @"\" +
-                        registryMethodSignature[0] + @"\" +
-                        registryMethodSignature[1]);                
+                        folders[0] + @"\" +
+                        folders[1]);                
                     break;
                 case MANIFEST_DIRECTORY:
-                    registryMethodSignature = getFolderPathfromStoreValue(
+                    folders = getFolderPathfromStoreValue(
                         Settings.COMPONENT_STORE_PATH, Settings.COMPONENT_STORE_VALUE);
                     basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH +
                         @"\Apps\2.0" + @"\" +
-                        registryMethodSignature[0] + @"\" +
-                        registryMethodSignature[1] +
+                        folders[0] + @"\" +
+                        folders[1] +
                         @"\manifests");
                     // The manifest path is returned directly, with no newest-folder search.
                     return basePath;
@@ -165,16 +165,16 @@ namespace RecordConnectRepair
             }
 
             // Get the most recently updated folder in the Data directory.
-            DirectoryInfo[] recoSignature = checkDirectoriesExist(basePath, @"reco..tion_*");
-            DirectoryInfo data = getMostRecentDirectory(recoSignature);
+            DirectoryInfo[] recoFolders = checkDirectoriesExist(basePath, @"reco..tion_*");
+            DirectoryInfo recoFolder = getMostRecentDirectory(recoFolders);
            
             // Get the most recently updated folder in the Apps\2.0\Data\ directory.
-            DirectoryInfo userconfig = getMostRecentDirectory(checkDirectoriesExist(data, "Data"));
-            DirectoryInfo[] accessFolder = checkDirectoriesExist(userconfig);
+            DirectoryInfo dataFolder = getMostRecentDirectory(checkDirectoriesExist(recoFolder, "Data"));
+            DirectoryInfo[] settingsFolders = checkDirectoriesExist(dataFolder);
 
             // Get the most recently updated folder in the 
             // Apps\2.0\Data\XXXX.XXXX.RANDOM\XXXX.XXXX.RANDOM\{xxxxxxxx-xRANDOM\ directory.
-            return getMostRecentDirectory(accessFolder);
+            return getMostRecentDirectory(settingsFolders);
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace RecordConnectRepair
         /// </summary>
         public static String[] getFolderPathfromStoreValue(String path, String value)
         {
-            String[] methodAndVersionSignature = new String[2];
+            String[] folders = new String[2];
             string key = Registry.GetValue(
                 path, value, null)
                as string;
@@ -262,10 +262,10 @@ namespace RecordConnectRepair
                 // The value must have at least 22 characters, or Substring throws
                 // ArgumentOutOfRangeException. Characters 0–7 and 8–10 form the first folder name,
                 // and characters 11–18 and 19–21 form the second.
-                methodAndVersionSignature[0] = key.Substring(0, 8) + "." + key.Substring(8, 3);
-                methodAndVersionSignature[1] = key.Substring(11, 8) + "." + key.Substring(19, 3);
+                folders[0] = key.Substring(0, 8) + "." + key.Substring(8, 3);
+                folders[1] = key.Substring(11, 8) + "." + key.Substring(19, 3);
            
-            return methodAndVersionSignature;
+            return folders;
 
         }
 

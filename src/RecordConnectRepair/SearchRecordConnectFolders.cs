@@ -125,12 +125,12 @@ namespace RecordConnectRepair
 
              // Settings.FullCopyFolder must already be set by SaveRecordConnectSettings, because
              // saveDirectoryContents writes into it.
-             DirectoryInfo manifestsPath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\" + folders[0] + @"\" + folders[1]);
+             DirectoryInfo componentStore = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\" + folders[0] + @"\" + folders[1]);
 
                  // Save component folder
                 try
                 {
-                    foreach (DirectoryInfo componentFolder in manifestsPath.GetDirectories("*" + Settings.SIGNATURE + "*")) { 
+                    foreach (DirectoryInfo componentFolder in componentStore.GetDirectories("*" + Settings.SIGNATURE + "*")) { 
                     String subFolderPath = @"\saved-components\" + componentFolder.Name;
                     saveDirectoryContents(componentFolder, subFolderPath);
                     Logger.Log("Copied " + componentFolder.FullName + " to " + subFolderPath);
@@ -152,16 +152,16 @@ namespace RecordConnectRepair
         {
             foreach (DirectoryInfo folder in basePath.GetDirectories())
             {
-                foreach (DirectoryInfo manifestsFolder in folder.GetDirectories("*" + Settings.SIGNATURE + "*"))
+                foreach (DirectoryInfo componentFolder in folder.GetDirectories("*" + Settings.SIGNATURE + "*"))
                 {
                     if (delete)
                     {
-                        Logger.Log("  Deleting directory " + manifestsFolder.FullName);
-                        safeDelete(manifestsFolder);
+                        Logger.Log("  Deleting directory " + componentFolder.FullName);
+                        safeDelete(componentFolder);
                     }
                     else {
                         String subFolderPath = @"\files";
-                        saveDirectoryContents(manifestsFolder, subFolderPath);
+                        saveDirectoryContents(componentFolder, subFolderPath);
                     }
                 }
                 foreach (DirectoryInfo manifestsFolder in folder.GetDirectories(@"manifests"))
@@ -236,17 +236,17 @@ namespace RecordConnectRepair
         /// <returns>returns most recently updated setting folder.</returns>
         private static String findMostRecentSettingsPath()
         {
-            String[] registryMethodSignature = SaveRecordConnectSettings.getFolderPathfromStoreValue(
+            String[] folders = SaveRecordConnectSettings.getFolderPathfromStoreValue(
                         Settings.STATE_STORE_PATH, Settings.STATE_STORE_VALUE);
             DirectoryInfo basePath = new DirectoryInfo(Settings.LOCAL_APP_DATA_PATH + @"\Apps\2.0\Data" + @"\" +
-                        registryMethodSignature[0] + @"\" +
-                        registryMethodSignature[1]);
+                        folders[0] + @"\" +
+                        folders[1]);
             try
             {
-                DirectoryInfo[] recoSignature = basePath.GetDirectories("*" + Settings.SIGNATURE + "*");
+                DirectoryInfo[] recoFolders = basePath.GetDirectories("*" + Settings.SIGNATURE + "*");
                 // First throws when no folder matches; the catch then leads to an empty string
                 // being returned.
-                return recoSignature.OrderByDescending(d => d.LastWriteTimeUtc).First().FullName;
+                return recoFolders.OrderByDescending(d => d.LastWriteTimeUtc).First().FullName;
                
             }
             catch (Exception e)
@@ -274,13 +274,13 @@ namespace RecordConnectRepair
                 // the copy folder path.
                 String directoryCopy = Settings.FullCopyFolder.FullName + directoryPath;
                 Directory.CreateDirectory(directoryCopy);
-                foreach (FileInfo files in directory.GetFiles())
+                foreach (FileInfo file in directory.GetFiles())
                 {
-                    String path = directoryCopy + @"\" + files.Name;
+                    String path = directoryCopy + @"\" + file.Name;
                     // Overwrite is allowed, so saving the same folder again replaces the earlier
                     // copies.
-                    File.Copy(files.FullName, path, true);
-                    Logger.Log("Copied " + files.FullName + " to " + path);
+                    File.Copy(file.FullName, path, true);
+                    Logger.Log("Copied " + file.FullName + " to " + path);
                 }
                 foreach (DirectoryInfo subdirectory in directory.GetDirectories()) {
                     saved &= saveDirectoryContents(subdirectory, directoryPath + @"\" + subdirectory.Name);
